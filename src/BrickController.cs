@@ -11,6 +11,7 @@ using System.Collections;
 
     void Start() {
         game = GameObject.Find("GameManager").GetComponent<GameManager>();
+        StartCoroutine(ObjectSleep());
 
     }
 
