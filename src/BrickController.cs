@@ -59,8 +59,8 @@ using System.Collections;
         // Checks every five seconds and freezes the block only once it is nearly still.
         while (!flagSleep) {
             yield return new WaitForSeconds(5.0f);
-            if (rigidbody.velocity.magnitude < 0.2f) {
-                rigidbody.isKinematic = true;
+            if (GetComponent<Rigidbody>().velocity.magnitude < 0.2f) {
+                GetComponent<Rigidbody>().isKinematic = true;
                 flagSleep = true;
             }
         }

@@ -49,7 +49,6 @@ namespace UnityEngine
 		public GameObject gameObject;
 		public Transform transform => gameObject.transform;
 		public string tag => gameObject.tag;
-		public Rigidbody rigidbody => GetComponent<Rigidbody>();
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		internal void Send(string name, params object[] args) =>
 			GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, args);
